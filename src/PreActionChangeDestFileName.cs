@@ -17,9 +17,9 @@ namespace pellenix.publisher.plugins
     {
         public static Y Safe<T, Y>(this T el, Func<T, Y> getf) where Y : class
         {
-            return (((el == null)) ?
+            return el == null ?
                 default(Y) :
-                getf(el));
+                getf(el);
         }
     }
 
