@@ -158,7 +158,7 @@ namespace pellenix.publisher.plugins
             {
                 if (item
                     .Safe(x => x.Element(m_pc + "assembly"))
-                    .Safe(x => x.Attribute("class"))?.Value.ToString().Equals("pellenix.publisher.plugins.PreActionChangeDestFileName") == true)
+                    .Safe(x => x.Attribute("class"))?.Value.Equals("pellenix.publisher.plugins.PreActionChangeDestFileName") == true)
                 {
                     xel = item
                         .Safe(x => x.Element(m_pc + "options"));
