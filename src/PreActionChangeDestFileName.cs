@@ -153,8 +153,7 @@ namespace pellenix.publisher.plugins
 
             // find action
             XElement xel = null;
-            var elExterns = xelActions.Elements(m_pc + "extern").ToList();
-            foreach (var item in elExterns)
+            foreach (var item in xelActions.Elements(m_pc + "extern"))
             {
                 if (item
                     .Safe(x => x.Element(m_pc + "assembly"))
@@ -178,8 +177,7 @@ namespace pellenix.publisher.plugins
             m_commandline = String.Empty;
 
             // parse
-            var xelOptions = m_options.Elements(m_pc + "option").ToList();
-            foreach (var xelOption in xelOptions)
+            foreach (var xelOption in m_options.Elements(m_pc + "option"))
             {
                 if (!String.IsNullOrWhiteSpace(xelOption.Attribute("key").Value))
                 {
